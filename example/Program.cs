@@ -124,22 +124,21 @@ public static class Host
 
     static void Report()
     {
-        AudioSource engine = Named("engineSound")?.GetComponent<AudioSource>();
+        AudioSource engine = Named("engineSound").GetComponent<AudioSource>();
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
             "timer {0} | {1} | completed \"{2}\" | timeScale {3} | volume {4} | engine {5} volume {6} pitch {7} | wheelRow {8:0.00} | shown: {9}",
             Label("Timer"), Label("levels"), Label("levelComp2"), Time.timeScale, AudioListener.volume,
-            engine != null && engine.enabled ? "on" : "off", engine?.volume, engine?.pitch, rotateSteer.wheelRow,
+            engine.enabled ? "on" : "off", engine.volume, engine.pitch, rotateSteer.wheelRow,
             string.Join(" ", Engine.objects.Where(o => o.activeSelf).Select(o => o.name))));
     }
 
     static string Label(string name)
     {
-        GameObject go = Named(name);
-        return go == null ? "" : go.GetComponent<UILabel>().text;
+        return Named(name).GetComponent<UILabel>().text;
     }
 
     static GameObject Named(string name)
     {
-        return Engine.objects.FirstOrDefault(o => o.name == name);
+        return Engine.objects.First(o => o.name == name);
     }
 }

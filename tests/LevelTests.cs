@@ -228,10 +228,13 @@ public class LevelTests
         Assert.Equal(1, Time.timeScale);
         Host.LoadScene(Application.levelAsked);
         Engine.Frame(Host.FrameTime);
-        Assert.Equal("159", GameObject.Find("Timer").GetComponent<UILabel>().text);
+        level = GameObject.Find("level").GetComponent<NewBehaviourScript1>();
+        Assert.Equal("159", level.Timer.text);
+        Crash();
         Click("tryagain");
         Assert.Equal("_Loading", Application.levelAsked);
         Assert.Equal(2, MenuPage.levelClicked);
+        Assert.Equal(1, Time.timeScale);
         Click("pauseBtn");
         Click("mainmenu");
         Assert.Equal("MainMenu", Application.levelAsked);
