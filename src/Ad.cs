@@ -28,6 +28,8 @@ public class Ad : MonoBehaviour {
         if (interstitial == null)
         {
             interstitial = new InterstitialAd(adUnitId);
+            // A failed load clears the field, so that a later request loads a new ad.
+            interstitial.OnAdFailedToLoad += (sender, args) => interstitial = null;
             interstitial.LoadAd(createAdRequest());
         }
         else

@@ -801,7 +801,12 @@ public class NewBehaviourScript1 : MonoBehaviour {
 
         print("level clicked :" + MenuPage.levelClicked);
 
+        // Reset clears the reload pref that the caller set for the loading scene, so it is put back.
+        int reload = PlayerPrefs.GetInt("reload");
+
         Reset();
+
+        PlayerPrefs.SetInt("reload", reload);
 
 
         Time.timeScale = 1;

@@ -21,6 +21,7 @@ public class LevelTests
         gamefinishScripts.comp = false;
         MenuPage.levelClicked = 1;
         Ad.interstitial = null;
+        GoogleMobileAds.Api.InterstitialAd.offline = false;
         Application.levelAsked = null;
         UISlider.values = 0;
         rotateSteer.wheelRow = 0;
@@ -298,6 +299,19 @@ public class LevelTests
         Assert.Contains("shown", Output(() => Ad.ShowInterstitial()));
         Assert.NotSame(first, Ad.interstitial);
         Assert.True(Ad.interstitial.IsLoaded());
+    }
+
+    [Fact]
+    public void AdIsRequestedAgainAfterAFailedLoad()
+    {
+        GoogleMobileAds.Api.InterstitialAd.offline = true;
+        new GameObject("ads").AddComponent<Ad>();
+        Engine.Frame(Host.FrameTime);
+        GoogleMobileAds.Api.InterstitialAd.offline = false;
+        Engine.NewScene();
+        new GameObject("ads").AddComponent<Ad>();
+        Engine.Frame(Host.FrameTime);
+        Assert.Contains("shown", Output(() => Ad.ShowInterstitial()));
     }
 
     [Fact]
