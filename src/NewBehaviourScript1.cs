@@ -20,7 +20,7 @@ public class NewBehaviourScript1 : MonoBehaviour {
 
     public GameObject PlayBtn, pauseBtn, cameraView;
 
-    float baseTime;
+    float timeLeft;
 
     public GameObject MoreGames;
     public Camera Cameras1;
@@ -34,7 +34,7 @@ public class NewBehaviourScript1 : MonoBehaviour {
     /// Camera slot: 1 means CameraPosA and 2 means CameraPosB. It starts at 1, so the first camera
     /// press moves to B.
     /// </summary>
-    int X = 1;
+    int cameraSlot = 1;
     bool viewChange;
     public GameObject aircraft;
 
@@ -46,9 +46,9 @@ public class NewBehaviourScript1 : MonoBehaviour {
 
     public GameObject engineSound;
     /// <summary>
-    /// This keeps the level's starting time, while baseTime counts down from it.
+    /// This keeps the level's starting time, while timeLeft counts down from it.
     /// </summary>
-    float times;
+    float startTime;
     public GameObject soundoffBtn, soundonBtn;
     int lelo, kjs;
     public UILabel levelComp2;
@@ -57,10 +57,10 @@ public class NewBehaviourScript1 : MonoBehaviour {
     public GameObject wheel, alllevels, allbuttons, mainmenuAll, moregamesAll;
 
     /// <summary>
-    /// oh goes from 0 to 1 at the first completion or crash, and every end branch checks it, so
+    /// ended goes from 0 to 1 at the first completion or crash, and every end branch checks it, so
     /// only one end screen is shown per level.
     /// </summary>
-    int oh = 0;
+    int ended = 0;
 
 
     void Start() {
@@ -69,7 +69,7 @@ public class NewBehaviourScript1 : MonoBehaviour {
         // stretches.
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
-        oh = 0;
+        ended = 0;
 
         aircraft.SetActive(true);
 
@@ -127,37 +127,37 @@ public class NewBehaviourScript1 : MonoBehaviour {
 
         UIEventListener.Get(btn).onClick += OnButtonClk;
 
-        // A level number outside 1 to 9 leaves baseTime at 0. The timer then shows -1 and times
+        // A level number outside 1 to 9 leaves timeLeft at 0. The timer then shows -1 and times
         // out after one second.
         if (MenuPage.levelClicked == 1)
         {
 
-            baseTime = 80;
+            timeLeft = 80;
 
 
         }
         else if (MenuPage.levelClicked == 2)
         {
 
-            baseTime = 160;
+            timeLeft = 160;
 
         }
         else if (MenuPage.levelClicked == 3)
         {
 
-            baseTime = 240;
+            timeLeft = 240;
 
         }
         else if (MenuPage.levelClicked == 4)
         {
 
-            baseTime = 320;
+            timeLeft = 320;
 
         }
         else if (MenuPage.levelClicked == 5)
         {
 
-            baseTime = 400;
+            timeLeft = 400;
 
         }
         else if (MenuPage.levelClicked == 6)
@@ -165,13 +165,13 @@ public class NewBehaviourScript1 : MonoBehaviour {
 
 
 
-            baseTime = 450;
+            timeLeft = 450;
 
         }
         else if (MenuPage.levelClicked == 7)
         {
 
-            baseTime = 500;
+            timeLeft = 500;
 
 
 
@@ -179,18 +179,18 @@ public class NewBehaviourScript1 : MonoBehaviour {
         else if (MenuPage.levelClicked == 8)
         {
 
-            baseTime = 550;
+            timeLeft = 550;
 
         }
         else if (MenuPage.levelClicked == 9)
         {
 
-            baseTime = 600;
+            timeLeft = 600;
 
         }
 
 
-        times = baseTime;
+        startTime = timeLeft;
 
         // It is started by name so timerCount can restart itself the same way each second.
         StartCoroutine("timerCount");
@@ -260,23 +260,23 @@ public class NewBehaviourScript1 : MonoBehaviour {
 
 
             case "cameraBtn":
-                if (X == 1)
+                if (cameraSlot == 1)
                 {
                     viewpoint.transform.position = CameraPosB.transform.position;
 
                     viewpoint.transform.rotation = CameraPosB.transform.rotation;
 
-                    X = 2;
+                    cameraSlot = 2;
                 }
 
-                else if (X == 2)
+                else if (cameraSlot == 2)
                 {
                     viewpoint.transform.position = CameraPosA.transform.position;
 
                     viewpoint.transform.rotation = CameraPosA.transform.rotation;
 
 
-                    X = 1;
+                    cameraSlot = 1;
                 }
 
                 break;
@@ -434,29 +434,27 @@ public class NewBehaviourScript1 : MonoBehaviour {
 
 
 
-        float timeSpent = times;
-
-        // count is a third of the starting time and baseTime is the time left. For level 1, times
-        // is 80 and count is 27: 20 left gives 1 star, 40 gives 2 and 70 gives 3. If no branch
+        // third is a third of the starting time. For level 1, startTime is 80 and third is 27, so
+        // a timeLeft of 20 gives 1 star, 40 gives 2 and 70 gives 3. If no branch
         // matches, the slot is written empty.
-        int count = Mathf.RoundToInt(timeSpent / 3.0f);
+        int third = Mathf.RoundToInt(startTime / 3.0f);
 
         string starCount = string.Empty;
 
-        if (count >= baseTime)
+        if (third >= timeLeft)
         {
 
             starCount = "1";
         }
 
-        else if (count * 2 >= baseTime && count < baseTime)
+        else if (third * 2 >= timeLeft && third < timeLeft)
         {
 
             starCount = "2";
         }
 
 
-        else if (count * 3 >= baseTime && count * 2 < baseTime)
+        else if (third * 3 >= timeLeft && third * 2 < timeLeft)
         {
 
             starCount = "3";
@@ -532,7 +530,7 @@ public class NewBehaviourScript1 : MonoBehaviour {
 
             // The engine is audible only while UISlider.values is above 0.1 and no end screen has
             // fired.
-            if ((UISlider.values > 0.1) && (oh == 0))
+            if ((UISlider.values > 0.1) && (ended == 0))
             {
 
                 engineSound.GetComponent<AudioSource>().volume = 1f;
@@ -552,11 +550,11 @@ public class NewBehaviourScript1 : MonoBehaviour {
 
 
         // The flag is cleared inside both branches, so this block runs once.
-        if (gamefinishScripts.comp && (oh == 0))
+        if (gamefinishScripts.comp && (ended == 0))
         {
             postStarData();
 
-            oh = 1;
+            ended = 1;
 
             aircraft.SetActive(false);
 
@@ -652,12 +650,12 @@ public class NewBehaviourScript1 : MonoBehaviour {
 
 
         // Crash is also read by timerCount, so a later time-out does not replace the crash screen.
-        if (PlayerCollisionDetect.dead && (oh == 0))
+        if (PlayerCollisionDetect.dead && (ended == 0))
         {
 
             Crash = true;
 
-            oh = 1;
+            ended = 1;
 
             aircraft.SetActive(false);
 
@@ -721,20 +719,20 @@ public class NewBehaviourScript1 : MonoBehaviour {
     IEnumerator timerCount()
     {
 
-        baseTime--;
+        timeLeft--;
 
-        Timer.text = baseTime.ToString();
+        Timer.text = timeLeft.ToString();
         yield return new WaitForSeconds(1);
 
 
-        if (baseTime > 0)
+        if (timeLeft > 0)
         {
 
             StartCoroutine("timerCount");
 
 
         }
-        else if (!Crash && oh == 0)
+        else if (!Crash && ended == 0)
         {
 
             // The time-out screen appears only when no crash or completion screen has fired.
