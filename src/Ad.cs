@@ -51,12 +51,6 @@ public class Ad : MonoBehaviour {
                 interstitial = null;
                 RequestInterstitial();
             }
-            else
-            {
-            }
-        }
-        else
-        {
         }
     }
 

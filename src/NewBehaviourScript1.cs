@@ -207,10 +207,10 @@ public class NewBehaviourScript1 : MonoBehaviour {
     void OnButtonClk(GameObject obj)
     {
 
-        Debug.Log(" " + obj.gameObject.name);
+        Debug.Log(" " + obj.name);
 
         // Case strings must match object names exactly, including case, such as "playBtn".
-        switch (obj.gameObject.name)
+        switch (obj.name)
         {
 
             case "pauseBtn":
@@ -483,13 +483,6 @@ public class NewBehaviourScript1 : MonoBehaviour {
 
                 result += "|";
             }
-
-            else
-            {
-
-                result += "";
-            }
-
 
         }
 
